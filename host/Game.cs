@@ -38,9 +38,9 @@ public static class Game
         {
             return;
         }
-        if (words[0] == "wait")
+        if (words[0] == "wait" && double.TryParse(words.ElementAtOrDefault(1), NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds))
         {
-            Engine.run(double.Parse(words[1], CultureInfo.InvariantCulture));
+            Engine.run(seconds);
             return;
         }
 

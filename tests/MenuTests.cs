@@ -7,6 +7,8 @@ using Xunit;
 public class MenuTests : Play
 {
     static readonly string[] pressedbuttons = { "missionpressedbtn", "helipressedbtn", "settingpressedbtn", "exitpressedbtn" };
+    static readonly string[] pages = { "firsthalf", "secondhalf", "missionrightbtn", "missionleftbtn" };
+    static readonly string[] models = { "helicopters[0]", "helicopters[1]", "helicopters[2]", "helirightbtn", "helileftbtn" };
 
     [Fact]
     public void boot_opens_the_menu_four_seconds_later()
@@ -52,19 +54,19 @@ public class MenuTests : Play
         Assert.All(Enumerable.Range(0, 15), i => Assert.Equal(i > 8, shown("missionlock[" + i + "]")));
         Assert.True(component<Animator>("missionanimator[8]").enabled);
         Assert.False(component<Animator>("missionanimator[7]").enabled);
-        Assert.Equal(new[] { "secondhalf", "missionleftbtn" }, new[] { "firsthalf", "secondhalf", "missionrightbtn", "missionleftbtn" }.Where(shown));
+        Assert.Equal(new[] { "secondhalf", "missionleftbtn" }, pages.Where(shown));
 
         run("Menu.missionleftpressed");
-        Assert.Equal(new[] { "firsthalf", "missionrightbtn" }, new[] { "firsthalf", "secondhalf", "missionrightbtn", "missionleftbtn" }.Where(shown));
+        Assert.Equal(new[] { "firsthalf", "missionrightbtn" }, pages.Where(shown));
         run("Menu.missionrightpressed");
-        Assert.Equal(new[] { "secondhalf", "missionleftbtn" }, new[] { "firsthalf", "secondhalf", "missionrightbtn", "missionleftbtn" }.Where(shown));
+        Assert.Equal(new[] { "secondhalf", "missionleftbtn" }, pages.Where(shown));
     }
 
     [Fact]
     public void first_run_opens_the_first_page_with_only_mission_zero_open()
     {
         menu();
-        Assert.Equal(new[] { "firsthalf", "missionrightbtn" }, new[] { "firsthalf", "secondhalf", "missionrightbtn", "missionleftbtn" }.Where(shown));
+        Assert.Equal(new[] { "firsthalf", "missionrightbtn" }, pages.Where(shown));
         Assert.False(shown("missionlock[0]"));
         Assert.True(shown("missionlock[1]"));
     }
@@ -85,18 +87,17 @@ public class MenuTests : Play
     [Fact]
     public void garage_shows_owned_helicopters_browses_and_selects()
     {
-        string[] models = { "helicopters[0]", "helicopters[1]", "helicopters[2]" };
         menu(("Helicopter2", 1));
         run("Menu.helipressed");
         Assert.Equal(new[] { "heli2unlock", "heli3lock" }, new[] { "heli2lock", "heli2unlock", "heli3lock", "heli3unlock" }.Where(shown));
-        Assert.Equal(new[] { "helicopters[0]", "helirightbtn" }, models.Append("helirightbtn").Append("helileftbtn").Where(shown));
+        Assert.Equal(new[] { "helicopters[0]", "helirightbtn" }, models.Where(shown));
 
         run("Menu.helirightpressed");
-        Assert.Equal(new[] { "helicopters[1]", "helirightbtn", "helileftbtn" }, models.Append("helirightbtn").Append("helileftbtn").Where(shown));
+        Assert.Equal(new[] { "helicopters[1]", "helirightbtn", "helileftbtn" }, models.Where(shown));
         run("Menu.helirightpressed", "Menu.helirightpressed");
-        Assert.Equal(new[] { "helicopters[2]", "helileftbtn" }, models.Append("helirightbtn").Append("helileftbtn").Where(shown));
+        Assert.Equal(new[] { "helicopters[2]", "helileftbtn" }, models.Where(shown));
         run("Menu.helileftpressed", "Menu.helileftpressed", "Menu.helileftpressed");
-        Assert.Equal(new[] { "helicopters[0]", "helirightbtn" }, models.Append("helirightbtn").Append("helileftbtn").Where(shown));
+        Assert.Equal(new[] { "helicopters[0]", "helirightbtn" }, models.Where(shown));
 
         run("Menu.selecthelicopterpressed 1");
         Assert.Equal(1, PlayerPrefs.GetInt("SelectedHelicopter"));
