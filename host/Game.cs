@@ -67,17 +67,10 @@ public static class Game
                 Console.WriteLine("unknown: " + words.ElementAtOrDefault(1));
                 return;
             }
-            try
+            object result = component.call(method, arguments);
+            if (method.ReturnType != typeof(void))
             {
-                object result = method.Invoke(component, arguments);
-                if (method.ReturnType != typeof(void))
-                {
-                    Console.WriteLine(result);
-                }
-            }
-            catch (TargetInvocationException exception)
-            {
-                Debug.LogError(exception.InnerException.Message);
+                Console.WriteLine(result);
             }
         }
         if (!called)

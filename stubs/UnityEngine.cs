@@ -181,17 +181,27 @@ namespace UnityEngine
             return clone;
         }
 
-        // Calls the named message if this component has it, public or not. As in Unity, an
-        // exception in a script is logged and the game goes on.
+        // Calls the named message if this component has it, public or not.
         internal void send(string message)
+        {
+            MethodInfo method = GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
+            if (method != null)
+            {
+                call(method, null);
+            }
+        }
+
+        // As in Unity, an exception in a script is logged and the game goes on.
+        public object call(MethodInfo method, object[] arguments)
         {
             try
             {
-                GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)?.Invoke(this, null);
+                return method.Invoke(this, arguments);
             }
             catch (TargetInvocationException exception)
             {
                 Debug.LogError(exception.InnerException.Message);
+                return null;
             }
         }
     }
