@@ -65,7 +65,7 @@ public class MissionManager : MonoBehaviour
                 spawnpickups(pickuphelipad);
             }
 
-            sapwnhelipad(helipad);
+            spawnhelipad(helipad);
 
             pickupinfo.SetActive(true);
         }
@@ -137,10 +137,10 @@ public class MissionManager : MonoBehaviour
         helipad1.SetActive(true);
     }
 
-    void sapwnhelipad(GameObject spawnhelipad)
+    void spawnhelipad(GameObject spawnobj)
     {
         int index = Random.Range(0, spawnlist.Count);
-        GameObject helipad1 = Instantiate(spawnhelipad, pickupoints[spawnlist[index]].position, Quaternion.identity);
+        GameObject helipad1 = Instantiate(spawnobj, pickupoints[spawnlist[index]].position, Quaternion.identity);
         spawnlist.RemoveAt(index);
 
         helipad1.SetActive(true);
