@@ -156,10 +156,10 @@ public class MissionManager : MonoBehaviour
     void spawncircle()
     {
         int index = Random.Range(0, spawnlist.Count);
-        GameObject helipad1 = Instantiate(circle, circlepoints[spawnlist[index]].position, circlepoints[spawnlist[index]].rotation);
+        GameObject spawnedcircle = Instantiate(circle, circlepoints[spawnlist[index]].position, circlepoints[spawnlist[index]].rotation);
         spawnlist.RemoveAt(index);
 
-        helipad1.SetActive(true);
+        spawnedcircle.SetActive(true);
     }
 
     public void disableinfopanel(GameObject obj)
