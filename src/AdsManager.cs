@@ -62,8 +62,7 @@ public class AdsManager : MonoBehaviour
         // Does nothing if the placement is not ready or is not a show-ad placement.
         if (Monetization.IsReady(interstitialid))
         {
-            ShowAdPlacementContent ad = null;
-            ad = Monetization.GetPlacementContent(interstitialid) as ShowAdPlacementContent;
+            ShowAdPlacementContent ad = Monetization.GetPlacementContent(interstitialid) as ShowAdPlacementContent;
                      
             if (ad != null)
             { 
@@ -76,8 +75,7 @@ public class AdsManager : MonoBehaviour
     {
         if (Monetization.IsReady(rewardvideoid))
         {
-            ShowAdPlacementContent ad = null;
-            ad = Monetization.GetPlacementContent(rewardvideoid) as ShowAdPlacementContent;
+            ShowAdPlacementContent ad = Monetization.GetPlacementContent(rewardvideoid) as ShowAdPlacementContent;
 
             if (ad != null)
             { 
